@@ -1,0 +1,36 @@
+using UnityEngine;
+using System;
+
+public static class Logger {
+    static bool _writeLogs;
+    public static bool WriteLogs {
+        get {
+            return _writeLogs;
+        }
+        set {
+            // Broadcasts only on a real change. The field starts false, so setting false first
+            // sends nothing.
+            if(_writeLogs != value) {
+                _writeLogs = value;
+            
+                SendBroadcast(value);
+            }
+        }
+    }
+
+    static void SendBroadcast(bool enable) {
+        try {
+            using(var constantsClass = new AndroidJavaClass("com.vitotechnology.logwriter.Constants"))
+            using(var currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using(var intent = new AndroidJavaObject("android.content.Intent", constantsClass.GetStatic<string>("ACTION_COMMAND"))) {
+                intent.Call<AndroidJavaObject>("putExtra", constantsClass.GetStatic<string>("EXTRA_ENABLED"), enable);
+                intent.Call<AndroidJavaObject>("putExtra", constantsClass.GetStatic<string>("EXTRA_PATH"), Utils.persistentDataPath + "/log.txt");
+                currentActivity.Call("sendBroadcast", intent);
+            }
+        } catch(Exception e) {
+            // Failures are only logged, so WriteLogs keeps its new value even if the service never
+            // got the command.
+            Debug.LogError(e);
+        }
+    }
+}
