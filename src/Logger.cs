@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Evrerel;
 
 public static class Logger {
     static bool _writeLogs;

@@ -4,7 +4,6 @@ namespace Evrerel
   using System.Collections.Generic;
   using System.IO;
   using UnityEngine;
-  using Utils = Evrerel.Utils;
 
   public static class AssetLoader
   {
