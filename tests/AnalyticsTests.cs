@@ -49,7 +49,7 @@ public class AnalyticsTests : Scene
     [Fact]
     public void SessionsFollowTheApplication()
     {
-        var analytics = Analytics.Instance;
+        _ = Analytics.Instance;
         Assert.True(Index("Flurry: setReportLocation(True)") < Index("Flurry: onStartSession(YOUR_FLURRY_ID"));
         Index("GoogleAnalyticsV4: tracker YOUR_GOOGLE_ANALYTICS_ID");
 
