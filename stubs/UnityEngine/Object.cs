@@ -206,11 +206,6 @@ namespace UnityEngine
             get { return children.Count; }
         }
 
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         /// <summary>
         /// Finds a descendant by a path of child names, such as "Buttons/part2/Button1".
         /// </summary>
