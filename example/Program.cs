@@ -270,7 +270,8 @@ public static class Program
         {
             var row = child.GetComponent<NagListItemWithCheckmarks>();
             Console.WriteLine("  row " + row.Title.Text + " | " + Mark(row.CheckMark1) + " | " + Mark(row.CheckMark2)
-                + " | icon " + (row.Icon.transform.childCount > 0 ? "copied" : "default") + " | height " + row.size.y);
+                + " | icon " + (row.Icon.transform.childCount > 0 ? "copied" : "default") + " | height " + row.size.y
+                + " | parts " + string.Join(" ", new[] { row.Part1, row.Part2, row.Part3 }.Select(p => p.size.x + "@" + p.BorderMin.x)));
         }
         Console.WriteLine("buttons " + nag.GetChild<TextButton>("Buttons/part2/Button1").Text + " | " + nag.GetChild<TextButton>("Buttons/part3/Button2").Text
             + " | list height " + nag.list.size.y);
@@ -288,7 +289,8 @@ public static class Program
         var rects = new GameObject("Main Camera").AddComponent<RectsManager>();
         foreach (var words in ReadCalls())
         {
-            var n = words.Skip(2).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+            var parsed = words.Skip(2).Select(w => (ok: float.TryParse(w, CultureInfo.InvariantCulture, out var f), f)).ToArray();
+            var n = parsed.All(p => p.ok) ? parsed.Select(p => p.f).ToArray() : new float[0];
             switch (words[0])
             {
                 case "add" when n.Length == 5:

@@ -9,10 +9,7 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 {
     public enum DebugMode
     {
-        ERROR,
-        WARNING,
-        INFO,
-        VERBOSE
+        WARNING
     }
 
     public static GoogleAnalyticsV4 instance;

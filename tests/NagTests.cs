@@ -73,6 +73,8 @@ public class NagTests : Scene
         Assert.Equal(4, rows.Length);
         Assert.Equal("No ads|True|True|1|64", Row(rows[0]));
         Assert.Equal("Sky pack|False|True|1|64", Row(rows[3]));
+        var w = rows[0].size.x;
+        Assert.Equal(new[] { w / 2, 0, w / 4, w / 2, w / 4, w * 3 / 4 }, new[] { rows[0].Part1, rows[0].Part2, rows[0].Part3 }.SelectMany(p => new[] { p.size.x, p.BorderMin.x }));
         Assert.Equal(256, nag.list.size.y);
         Assert.Equal(0x4C / 255f, rows[0].CheckMark1.color.r);
         Assert.Equal(new[] { "Buy", "Buy" }, new[] { ButtonText(1), ButtonText(2) });

@@ -20,7 +20,7 @@ namespace Evrerel
                 pending.Enqueue(action);
             }
             // The dispatcher's object is made on first use.
-            _ = Instance;
+            Instance.enabled = true;
         }
 
         /// <summary>

@@ -16,12 +16,12 @@ namespace Evrerel
         }
 
         /// <summary>
-        /// The key's value, or orElse when the key is missing.
+        /// The key's value, or the type's default when the key is missing.
         /// </summary>
-        public static TValue GetOrElse<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue orElse = default(TValue))
+        public static TValue GetOrElse<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
         {
             TValue value;
-            return dictionary.TryGetValue(key, out value) ? value : orElse;
+            return dictionary.TryGetValue(key, out value) ? value : default(TValue);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace Evrerel
             }
         }
 
-        protected virtual void OnDestroy()
+        protected void OnDestroy()
         {
             if (this == instance)
             {

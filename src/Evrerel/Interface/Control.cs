@@ -49,25 +49,14 @@ namespace Evrerel.Interface
         }
 
         /// <summary>
-        /// Sizes the control in parent, or in the screen when parent is null, then runs OnLayout.
+        /// Sizes the control in parent, or in the screen when parent is null, runs OnLayout, then
+        /// lays out the active controls right below this one.
         /// </summary>
         public void Layout(Control parent)
         {
             var area = parent != null ? parent.size : new Vector2(Screen.width, Screen.height) / Utils.PixelScale();
             size = new Vector2(Fit(DesignSize.x, area.x - BorderMin.x - BorderMax.x), Fit(DesignSize.y, area.y - BorderMin.y - BorderMax.y));
             OnLayout();
-        }
-
-        private static float Fit(float design, float free)
-        {
-            return design > 0 ? design : free;
-        }
-
-        /// <summary>
-        /// Lays out the active controls right below this one.
-        /// </summary>
-        public virtual void OnLayout()
-        {
             foreach (Transform child in transform)
             {
                 var control = child.GetComponent<Control>();
@@ -78,16 +67,16 @@ namespace Evrerel.Interface
             }
         }
 
-        /// <summary>
-        /// A click that this control does not take goes on to its parent.
-        /// </summary>
-        public virtual void OnClick(Vector2 pos)
+        private static float Fit(float design, float free)
         {
-            var owner = parent;
-            if (owner != null)
-            {
-                owner.OnClick(pos);
-            }
+            return design > 0 ? design : free;
+        }
+
+        /// <summary>
+        /// Sets the sizes of the controls below before they are laid out.
+        /// </summary>
+        public virtual void OnLayout()
+        {
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace Evrerel.Interface
     {
         public Action<Button> OnButtonClick;
 
-        public override void OnClick(Vector2 pos)
+        public void OnClick(Vector2 pos)
         {
             if (OnButtonClick != null)
             {
@@ -68,12 +68,6 @@ namespace Evrerel.Interface
     public class NavigationBar : Control
     {
         private bool initialized;
-
-        public override void Awake()
-        {
-            base.Awake();
-            ForceInit();
-        }
 
         /// <summary>
         /// Lays the bar out once, so that its owner may read it before the first layout pass.

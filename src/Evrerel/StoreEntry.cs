@@ -24,7 +24,10 @@ namespace Evrerel
                 if (id == inappID && State != ItemState.Purchased)
                 {
                     State = ItemState.Purchased;
-                    StateChanged?.Invoke(this);
+                    if (StateChanged != null)
+                    {
+                        StateChanged(this);
+                    }
                 }
             };
             Billing.Instance.onPriceReceived += (id, price) =>
@@ -32,7 +35,10 @@ namespace Evrerel
                 if (id == inappID)
                 {
                     SellPrice = price;
-                    SellPriceChanged?.Invoke(this);
+                    if (SellPriceChanged != null)
+                    {
+                        SellPriceChanged(this);
+                    }
                 }
             };
         }
