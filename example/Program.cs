@@ -91,8 +91,8 @@ public static class Program
                 case "event" when e.Length == 3:
                     Analytics.LogEvent(e[0], e[1], e[2], asParam);
                     break;
-                case "event" when e.Length == 4:
-                    Analytics.LogEventWithValue(e[0], e[1], e[2], long.Parse(e[3]), asParam);
+                case "event" when e.Length == 4 && long.TryParse(e[3], out var value):
+                    Analytics.LogEventWithValue(e[0], e[1], e[2], value, asParam);
                     break;
                 case "params" when rest.Length >= 1:
                     Analytics.LogEvent(rest[0], rest.Skip(1).Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.ElementAtOrDefault(1)));
