@@ -22,10 +22,11 @@ public static class Logger {
     static void SendBroadcast(bool enable) {
         try {
             using(var constantsClass = new AndroidJavaClass("com.vitotechnology.logwriter.Constants"))
-            using(var currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using(var playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using(var currentActivity = playerClass.GetStatic<AndroidJavaObject>("currentActivity"))
             using(var intent = new AndroidJavaObject("android.content.Intent", constantsClass.GetStatic<string>("ACTION_COMMAND"))) {
-                intent.Call<AndroidJavaObject>("putExtra", constantsClass.GetStatic<string>("EXTRA_ENABLED"), enable);
-                intent.Call<AndroidJavaObject>("putExtra", constantsClass.GetStatic<string>("EXTRA_PATH"), Utils.persistentDataPath + "/log.txt");
+                intent.Call<AndroidJavaObject>("putExtra", constantsClass.GetStatic<string>("EXTRA_ENABLED"), enable).Dispose();
+                intent.Call<AndroidJavaObject>("putExtra", constantsClass.GetStatic<string>("EXTRA_PATH"), Utils.persistentDataPath + "/log.txt").Dispose();
                 currentActivity.Call("sendBroadcast", intent);
             }
         } catch(Exception e) {

@@ -36,8 +36,8 @@ public class PlotControl : Evrerel.Interface.Control {
 	double fromJD, toJD;
 
 	/// <summary>
-	/// Cached the first time DegToY runs and never reset, so a later change of control height keeps
-	/// the old vertical mapping.
+	/// Cached the first time DegToY runs and reset by each Apply, so a change of control height
+	/// takes effect on the next plot.
 	/// </summary>
 	float? heightAboveHorisonLine;
 	float? heightBelowHorisonLine;
@@ -48,6 +48,7 @@ public class PlotControl : Evrerel.Interface.Control {
 		selectedObject = skyObject;
 		this.fromJD = fromJD;
 		this.toJD = toJD;
+		heightAboveHorisonLine = heightBelowHorisonLine = null;
 		UpdatePlot();
 	}
 
@@ -62,10 +63,10 @@ public class PlotControl : Evrerel.Interface.Control {
 	void UpdatePlot() {
 		double nowJD = TimeUtils.GetNowJD();
 		IndexedDeque<Vector3D> linePoints = LinePoints(selectedObject, fromJD, toJD);
-		// Fraction of the span that has elapsed, times the point count. For example, now at 25% of
-		// the span with 101 points gives 25.25, which rounds to index 25; the index is then
+		// Fraction of the span that has elapsed, times the last index. For example, now at 25% of
+		// the span with 101 points gives 25, the sample at that time; the index is then
 		// clamped so a "now" outside the span sticks to an end point.
-		float targetIndex = (float)((nowJD - fromJD) / (toJD - fromJD) * linePoints.Count);
+		float targetIndex = (float)((nowJD - fromJD) / (toJD - fromJD) * (linePoints.Count - 1));
 		int closestPointIndex = Mathf.Clamp(Mathf.RoundToInt(targetIndex), 0, linePoints.Count - 1);
 
 		planeLineMesh.GenerateMesh(
@@ -427,7 +428,7 @@ public class PlotControl : Evrerel.Interface.Control {
 	/// <summary>
 	/// Maps altitude to y, from the bottom at -90° to the top at 90°. With half height H and inset
 	/// I, 0° gives H, 90° gives 2H, and -90° gives 2I. The isInPoints flag only matters on the
-	/// first call, because the result is cached after that.
+	/// first call after Apply, because the result is cached after that.
 	/// </summary>
 	float DegToY(float degree, bool isInPoints = true) {
 		float ps = isInPoints ? 1 : Utils.PixelScale(1);

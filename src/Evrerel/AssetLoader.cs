@@ -100,6 +100,7 @@ namespace Evrerel
         {
           LogError("AssetLoader.LoadAssetFromBundlePath: " + path + " ERROR: " + www.error);
         }
+        www.Dispose();
       }
 
       // A request that neither found a cached bundle nor loaded one returns without doing

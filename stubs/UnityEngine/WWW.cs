@@ -21,7 +21,7 @@ namespace UnityEngine
         public bool isDone { get; protected set; }
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly Task<byte[]> download;
         AssetBundle bundle;
@@ -66,6 +66,14 @@ namespace UnityEngine
                 }
                 return bundle;
             }
+        }
+
+        /// <summary>
+        /// Stands in for freeing the download's native buffers: none are held here, and a bundle
+        /// already taken from the download stays loaded.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 

@@ -313,11 +313,11 @@ namespace Evrerel.Service
                 return null;
             }
             
-            notification.title = (string)djson["title"];
+            notification.title = djson.ContainsKey("title") ? (string)djson["title"] : null;
             if (notification.title == null)
                 notification.title = string.Empty;
 
-            notification.text = (string)djson["text"];
+            notification.text = djson.ContainsKey("text") ? (string)djson["text"] : null;
             if (notification.text == null)
                 notification.text = string.Empty;
 
@@ -486,8 +486,10 @@ namespace Evrerel.Service
 
                 // Only the first eligible notification in list order is chosen, but every
                 // notification listening for this action still gets its counter bumped. A
-                // notification with attemptCount 3 shows on the third matching call.
-                if (action.attemptCount <= action.currentAttemptCount && notificationToShow == null)
+                // notification with attemptCount 3 shows on the third matching call. One already
+                // shown and still awaiting its answer is not chosen again.
+                if (action.attemptCount <= action.currentAttemptCount && notificationToShow == null &&
+                    !this.alreadySeenNotifications.Contains(notification.identifier))
                 {
                     notificationToShow = notification;
                 }
