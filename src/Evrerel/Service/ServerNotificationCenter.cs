@@ -313,11 +313,11 @@ namespace Evrerel.Service
                 return null;
             }
             
-            notification.title = djson.ContainsKey("title") ? (string)djson["title"] : null;
+            notification.title = (string)djson.GetOrElse("title");
             if (notification.title == null)
                 notification.title = string.Empty;
 
-            notification.text = djson.ContainsKey("text") ? (string)djson["text"] : null;
+            notification.text = (string)djson.GetOrElse("text");
             if (notification.text == null)
                 notification.text = string.Empty;
 
