@@ -207,7 +207,7 @@ namespace Evrerel
     private class IdentifiedObjectRefCounting
     {
       private readonly Dictionary<string, ObjRefCount> idToObjRefCount = new Dictionary<string, ObjRefCount>();
-      private readonly Dictionary<AssetBundle, string> objToTid = new Dictionary<AssetBundle, string>();
+      private readonly Dictionary<AssetBundle, string> objToId = new Dictionary<AssetBundle, string>();
 
       public IdentifiedObjectRefCounting()
       {
@@ -232,7 +232,7 @@ namespace Evrerel
         {
           objRefCount.Obj = obj;
           // Reverse map, so a bundle alone is enough to find its path when it is released.
-          this.objToTid[obj] = id;
+          this.objToId[obj] = id;
         }
 
         // ObjRefCount is a struct, so the modified copy must be written back to the dictionary.
@@ -248,7 +248,7 @@ namespace Evrerel
       public int DecrementRefCount(AssetBundle obj)
       {
         string id;
-        if (!this.objToTid.TryGetValue(obj, out id))
+        if (!this.objToId.TryGetValue(obj, out id))
         {
           LogError("IdentifiedObjectRefCounting.DecrementRefCount: ref count is already 0 for " + obj);
           return 0;
@@ -263,7 +263,7 @@ namespace Evrerel
         if (objRefCount.RefCount == 0)
         {
           this.idToObjRefCount.Remove(id);
-          this.objToTid.Remove(obj);
+          this.objToId.Remove(obj);
         }
         else if (objRefCount.RefCount > 0)
         {
