@@ -84,21 +84,21 @@ namespace Evrerel {
         /// </summary>
         private void LogEventWithParameters(string eventCategory, string eventAction, Dictionary<string, string> parameters, bool useScreenAsParameter)
         {
-            string arg;
+            string eventName;
             if (!useScreenAsParameter)
             {
                 if (string.IsNullOrEmpty(this.currentScreen))
                 {
-                    arg = string.Format(FlurryAnalyticsComponent.logEventTemplate2, eventCategory, eventAction);
+                    eventName = string.Format(FlurryAnalyticsComponent.logEventTemplate2, eventCategory, eventAction);
                 }
                 else
                 {
-                    arg = string.Format(FlurryAnalyticsComponent.logEventTemplate3, this.currentScreen, eventCategory, eventAction);
+                    eventName = string.Format(FlurryAnalyticsComponent.logEventTemplate3, this.currentScreen, eventCategory, eventAction);
                 }
             }
             else
             {
-                arg = string.Format(FlurryAnalyticsComponent.logEventTemplate2, eventCategory, eventAction);
+                eventName = string.Format(FlurryAnalyticsComponent.logEventTemplate2, eventCategory, eventAction);
                 if (!string.IsNullOrEmpty(this.currentScreen))
                 {
                     if (parameters != null)
@@ -121,10 +121,10 @@ namespace Evrerel {
             }
             if (parameters != null)
             {
-                FlurryAgent.Instance.logEvent(arg, parameters);
+                FlurryAgent.Instance.logEvent(eventName, parameters);
                 return;
             }
-            FlurryAgent.Instance.logEvent(arg);
+            FlurryAgent.Instance.logEvent(eventName);
         }
 
         /// <summary>

@@ -29,11 +29,11 @@ namespace Evrerel {
 
         private void Initialize(GoogleAnalyticsV4 ga)
         {
-            string iD = GoogleAnalyticsIdentifier.ID;
+            string id = GoogleAnalyticsIdentifier.ID;
             // One ID is used on every platform.
-            ga.androidTrackingCode = iD;
-            ga.IOSTrackingCode = iD;
-            ga.otherTrackingCode = iD;
+            ga.androidTrackingCode = id;
+            ga.IOSTrackingCode = id;
+            ga.otherTrackingCode = id;
             ga.productName = Application.productName;
             ga.bundleIdentifier = Application.identifier;
             // Must stay in the same major.minor.build format as Flurry's Version so both services
