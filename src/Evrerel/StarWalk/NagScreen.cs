@@ -87,20 +87,20 @@ namespace Evrerel.StarWalk
         {
             // The list height comes from the shorter screen side so it is the same in both
             // orientations, minus the bar and button heights, in design units.
-            var a = Mathf.Min(Screen.width, Screen.height) / Utils.PixelScale() 
+            var listHeight = Mathf.Min(Screen.width, Screen.height) / Utils.PixelScale() 
                       - navigationBar.DesignSize.y - buttons.DesignSize.y;
 
             // Centres list and buttons vertically, but never moves the list up under the
             // navigation bar.
-            var indent = Mathf.Max(navigationBar.DesignSize.y, (this.size.y - (a + buttons.DesignSize.y)) /2);
-            list.DesignSize = new Vector2(0, a);
+            var indent = Mathf.Max(navigationBar.DesignSize.y, (this.size.y - (listHeight + buttons.DesignSize.y)) /2);
+            list.DesignSize = new Vector2(0, listHeight);
             listClippingPanel.DesignSize = list.DesignSize;
 
             list.BorderMax = new Vector2(0, indent);
             listClippingPanel.BorderMax = list.BorderMax;
 
             // Buttons sit directly below the list: list top offset plus list height.
-            buttons.BorderMax = new Vector2(buttons.BorderMax.x, a + list.BorderMax.y);
+            buttons.BorderMax = new Vector2(buttons.BorderMax.x, listHeight + list.BorderMax.y);
 
             base.OnLayout();
         }
