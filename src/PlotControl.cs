@@ -121,10 +121,8 @@ public class PlotControl : Evrerel.Interface.Control {
 		for(int i = 0; i <= POINTS_COUNT; i++) {
 			double jd = fromJD + (toJD - fromJD) / POINTS_COUNT * i;
 			double degree = obj.GetAltitude(jd, SkyCore.navigator);
-			// The x step divides by the literal 100, so it stays in step with POINTS_COUNT only
-			// while that constant is 100. Altitude ±90° maps to ±halfHeight, which is already
-			// reduced by the inset.
-			ret.AddLast(new Vector3D(-halfWidth + i * 2 * halfWidth / 100, degree / 90 * halfHeight + HORIZONTAL_AXIS_SHIFT * PixelScale, 0));
+			// Altitude ±90° maps to ±halfHeight, which is already reduced by the inset.
+			ret.AddLast(new Vector3D(-halfWidth + i * 2 * halfWidth / POINTS_COUNT, degree / 90 * halfHeight + HORIZONTAL_AXIS_SHIFT * PixelScale, 0));
 		}
 
 		return ret;
@@ -311,11 +309,11 @@ public class PlotControl : Evrerel.Interface.Control {
 
 			// Right-aligned tags end at posX, so they only add the gap; centred tags add half
 			// their width and left-aligned tags their full width.
-			float scale = MIN_DIST_BETWEEN_TAGS;
-			if(alignment == Evrerel.Interface.SpriteText.HorizontalAlignment.Center) { scale += localizedTagsLengths[type] / 2; }
-			else if(alignment == Evrerel.Interface.SpriteText.HorizontalAlignment.Left) { scale += localizedTagsLengths[type]; }
+			float advance = MIN_DIST_BETWEEN_TAGS;
+			if(alignment == Evrerel.Interface.SpriteText.HorizontalAlignment.Center) { advance += localizedTagsLengths[type] / 2; }
+			else if(alignment == Evrerel.Interface.SpriteText.HorizontalAlignment.Left) { advance += localizedTagsLengths[type]; }
 
-			minTagX = Mathf.Max(minTagX, posX + scale);
+			minTagX = Mathf.Max(minTagX, posX + advance);
 			return child;
 		};
 
@@ -439,7 +437,6 @@ public class PlotControl : Evrerel.Interface.Control {
 			heightBelowHorisonLine = halfHeight - VERTICAL_INSET * ps;
 		}
 
-		float ret = (degree / 90) * heightBelowHorisonLine.Value + heightBelowHorisonLine.Value + VERTICAL_INSET * ps;
-		return ret;
+		return (degree / 90) * heightBelowHorisonLine.Value + heightBelowHorisonLine.Value + VERTICAL_INSET * ps;
 	}
 }
